@@ -81,6 +81,20 @@ namespace DrawCElegansPharynx.Tests
             Environment.CurrentDirectory = folder;
         }
 
+        /// <summary>
+        /// Writes the tables and shows a new Form1, so that its Load reads them.
+        /// </summary>
+        public static Form1 Open(int steps, Func<int, int, double> vm = null)
+        {
+            Write(steps, vm);
+
+            Form1 form = new Form1();
+
+            form.Show();
+
+            return form;
+        }
+
         static string Line(int count, Func<int, double> value)
         {
             return string.Join(",", Enumerable.Range(0, count).Select(i => value(i).ToString("R", CultureInfo.InvariantCulture)));
