@@ -18,7 +18,7 @@ namespace DrawCElegansPharynx.Tests
     {
         public const int N = 3660;
 
-        public static readonly string[] Names = { "Vm", "CaCell", "CF", "z" };
+        static readonly string[] Names = { "Vm", "CaCell", "CF", "z" };
 
         /// <summary>
         /// The value that a table holds for a time step and a ring; r and x are the rows 2 and 1 of
