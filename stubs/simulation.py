@@ -62,13 +62,12 @@ def main():
         "z": lambda t, i: r[i] * (0.1 + 0.5 * pulse(t, i)),  # The lumen opens with the wave.
     }
 
+    # Every table starts with the same header, x and r lines.
+    head = line(range(N)) + line(x) + line(r)
+
     for name, value in tables.items():
         with open(os.path.join(folder, name + "_sphericalCo_500ms.csv"), "w") as f:
-            f.write(line(range(N)))
-
-            f.write(line(x))
-
-            f.write(line(r))
+            f.write(head)
 
             for t in range(steps):
                 f.write(line(value(t, i) for i in range(N)))

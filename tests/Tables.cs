@@ -63,12 +63,14 @@ namespace DrawCElegansPharynx.Tests
 
             Directory.CreateDirectory(data);
 
+            // Every table starts with the same header, x and r lines.
+            string[] head = { Line(N, i => i), Line(N, i => Value("x", 0, i)), Line(N, i => Value("r", 0, i)) };
+
             foreach (string table in Names)
             {
                 Func<int, int, double> value = table == "Vm" && vm != null ? vm : (t, i) => Value(table, t, i);
 
-                var lines = new[] { Line(N, i => i), Line(N, i => Value("x", 0, i)), Line(N, i => Value("r", 0, i)) }
-                    .Concat(Enumerable.Range(0, steps).Select(t => Line(N, i => value(t, i))));
+                var lines = head.Concat(Enumerable.Range(0, steps).Select(t => Line(N, i => value(t, i))));
 
                 File.WriteAllLines(Path.Combine(data, table + "_sphericalCo_500ms.csv"), lines);
             }
