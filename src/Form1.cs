@@ -292,6 +292,13 @@ namespace DrawCElegansPharynx
                         bmg.DrawLines(redLinePen, pCFLine);
                     }
                 }
+
+                // Every ring makes its own pens on every frame, so their GDI+ handles are released here.
+                ominousLinePen.Dispose();
+
+                lumenLinePen.Dispose();
+
+                redLinePen.Dispose();
             }
 
             // Particle movement.
