@@ -116,14 +116,16 @@ namespace DrawCElegansPharynx
             // index past the matrix.
             curRow %= VmMatrix.GetLength(0);
 
-            bmg.DrawString(curRow.ToString(), new Font("Arial", 12, FontStyle.Regular),
-                Brushes.Black, 10, 10);
+            using (Font font = new Font("Arial", 12, FontStyle.Regular))
+            {
+                bmg.DrawString(curRow.ToString(), font, Brushes.Black, 10, 10);
 
-            bmg.DrawString("Membrane potential", new Font("Arial", 12, FontStyle.Regular), Brushes.Black, 10, 305);
+                bmg.DrawString("Membrane potential", font, Brushes.Black, 10, 305);
 
-            bmg.DrawString("Intracellular calcium", new Font("Arial", 12, FontStyle.Regular), Brushes.Black, 10, 395);
+                bmg.DrawString("Intracellular calcium", font, Brushes.Black, 10, 395);
 
-            bmg.DrawString("CF level", new Font("Arial", 12, FontStyle.Regular), Brushes.Black, 10, 500);
+                bmg.DrawString("CF level", font, Brushes.Black, 10, 500);
+            }
 
             PointF[] po = new PointF[CIRCLE_POINTS + 1];
 
@@ -362,6 +364,8 @@ namespace DrawCElegansPharynx
                 {
                     bmg.DrawClosedCurve(coloredLinePen, pC); // draw petit, unc-13, uev-1
                 }
+
+                coloredLinePen.Dispose();
             }
 
             curRow++;
@@ -383,6 +387,8 @@ namespace DrawCElegansPharynx
             {
                 inputs.Add(VmFile.ReadLine());
             }
+
+            VmFile.Close();
 
             x = new double[N];
 
@@ -431,6 +437,8 @@ namespace DrawCElegansPharynx
                 inputs.Add(VmFile.ReadLine());
             }
 
+            VmFile.Close();
+
             calciumMatrix = new double[inputs.Count - 3, N];
 
             for (int m = 3; m < inputs.Count; ++m)
@@ -452,6 +460,8 @@ namespace DrawCElegansPharynx
             {
                 inputs.Add(VmFile.ReadLine());
             }
+
+            VmFile.Close();
 
             CFMatrix = new double[inputs.Count - 3, N];
 
@@ -475,6 +485,8 @@ namespace DrawCElegansPharynx
                 inputs.Add(VmFile.ReadLine());
             }
 
+            VmFile.Close();
+
             lumenMatrix = new double[inputs.Count - 3, N];
 
             for (int m = 3; m < inputs.Count; ++m)
@@ -496,6 +508,8 @@ namespace DrawCElegansPharynx
             {
                 inputs.Add(VmFile.ReadLine());
             }
+
+            VmFile.Close();
 
             // The particle file has one header line and no position rows, so only line 0 is
             // skipped.
