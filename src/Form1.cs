@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 
@@ -405,16 +406,15 @@ namespace DrawCElegansPharynx
 
             for (int i = 0; i < N; ++i)
             {
-                // double.Parse uses the current culture, so a comma decimal separator would break
-                // this parse.
-                x[i] = double.Parse(values[i]);
+                // The tables write a point as decimal separator, whatever the machine's culture.
+                x[i] = double.Parse(values[i], CultureInfo.InvariantCulture);
             }
 
             values = inputs[2].Split(',');
 
             for (int i = 0; i < N; ++i)
             {
-                r[i] = double.Parse(values[i]);
+                r[i] = double.Parse(values[i], CultureInfo.InvariantCulture);
             }
 
             for (int m = 3; m < inputs.Count; ++m)
@@ -423,7 +423,7 @@ namespace DrawCElegansPharynx
 
                 for (int i = 0; i < N; ++i)
                 {
-                    VmMatrix[m - 3, i] = double.Parse(values[i]);
+                    VmMatrix[m - 3, i] = double.Parse(values[i], CultureInfo.InvariantCulture);
                 }
             }
 
@@ -447,7 +447,7 @@ namespace DrawCElegansPharynx
 
                 for (int i = 0; i < N; ++i)
                 {
-                    calciumMatrix[m - 3, i] = double.Parse(values[i]);
+                    calciumMatrix[m - 3, i] = double.Parse(values[i], CultureInfo.InvariantCulture);
                 }
             }
 
@@ -471,7 +471,7 @@ namespace DrawCElegansPharynx
 
                 for (int i = 0; i < N; ++i)
                 {
-                    CFMatrix[m - 3, i] = double.Parse(values[i]);
+                    CFMatrix[m - 3, i] = double.Parse(values[i], CultureInfo.InvariantCulture);
                 }
             }
 
@@ -495,7 +495,7 @@ namespace DrawCElegansPharynx
 
                 for (int i = 0; i < N; ++i)
                 {
-                    lumenMatrix[m - 3, i] = double.Parse(values[i]);
+                    lumenMatrix[m - 3, i] = double.Parse(values[i], CultureInfo.InvariantCulture);
                 }
             }
 
@@ -521,7 +521,7 @@ namespace DrawCElegansPharynx
 
                 for (int i = 0; i < particlesNum; ++i)
                 {
-                    particlesMatrix[m - 1, i] = double.Parse(values[i]);
+                    particlesMatrix[m - 1, i] = double.Parse(values[i], CultureInfo.InvariantCulture);
                 }
             }
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Xunit;
 
 namespace DrawCElegansPharynx.Tests
@@ -9,8 +10,15 @@ namespace DrawCElegansPharynx.Tests
         [Fact]
         public void EachTableGetsOneRowPerStepLine()
         {
+            // Loaded under a culture whose decimal separator is a comma: the tables' point still reads as one.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+
             using (Form1 form = Tables.Open(3))
             {
+                CultureInfo.CurrentCulture = culture;
+
                 var matrices = new[] { ("VmMatrix", "Vm"), ("calciumMatrix", "CaCell"), ("CFMatrix", "CF"), ("lumenMatrix", "z") };
 
                 foreach (var (field, table) in matrices)
