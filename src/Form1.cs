@@ -205,7 +205,7 @@ namespace DrawCElegansPharynx
 
                     int pump = 12; // The green pump.
 
-                    // Drawing the red line for cells with the pump.
+                    // Drawing the black line for cells with the pump.
                     if (i == N_TB_PEAK) // Neurons have different pump.
                     {
                         pump = 6;
@@ -262,23 +262,23 @@ namespace DrawCElegansPharynx
                 int blue = 255 - green;
 
                 // Prepare pen colors.
-                Pen ominousLinePen = new Pen(Color.FromArgb(alpha, blue, green, red));
+                Pen circleLinePen = new Pen(Color.FromArgb(alpha, blue, green, red));
 
                 Pen lumenLinePen = new Pen(Color.Gray);
 
-                Pen redLinePen = new Pen(Color.Black);
+                Pen blackLinePen = new Pen(Color.Black);
 
-                bmg.DrawClosedCurve(ominousLinePen, po);
+                bmg.DrawClosedCurve(circleLinePen, po);
 
                 bmg.DrawLines(lumenLinePen, pl);
 
                 // Start painting lines from the second row.
                 if (curRow > 0)
                 {
-                    // Only the bird points are red contour lines.
+                    // Only the three landmark points get black contour lines.
                     if (i == N_MOUTH || i == N_ORIGIN || i == N_TB_PEAK)
                     {
-                        bmg.DrawLines(redLinePen, pu);
+                        bmg.DrawLines(blackLinePen, pu);
 
                         // Color range between min and max.
                         using (Brush brushVoltage = new LinearGradientBrush(new Point(0, (int)IMAGE_HEIGHT_CENTER - 24), new Point(0, (int)IMAGE_HEIGHT_CENTER + 39), Color.SpringGreen, Color.Red)) // Increase color sensitivity.
@@ -290,18 +290,18 @@ namespace DrawCElegansPharynx
                             }
                         }
 
-                        bmg.DrawLines(redLinePen, pCalciumLine);
+                        bmg.DrawLines(blackLinePen, pCalciumLine);
 
-                        bmg.DrawLines(redLinePen, pCFLine);
+                        bmg.DrawLines(blackLinePen, pCFLine);
                     }
                 }
 
                 // Every ring makes its own pens on every frame, so their GDI+ handles are released here.
-                ominousLinePen.Dispose();
+                circleLinePen.Dispose();
 
                 lumenLinePen.Dispose();
 
-                redLinePen.Dispose();
+                blackLinePen.Dispose();
             }
 
             // Particle movement.
