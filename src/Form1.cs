@@ -180,17 +180,15 @@ namespace DrawCElegansPharynx
                     // Rebuilds every lumen point, so the pl values set in the circle loop above
                     // are overwritten; this pass starts half a turn on and wraps j back to 0 so
                     // the last point closes the outline.
-                    double theta = 2 * ((j) % LUMEN_POINTS) / (double)LUMEN_POINTS * Math.PI + Math.PI;
+                    double theta = 2 * (j % LUMEN_POINTS) / (double)LUMEN_POINTS * Math.PI + Math.PI;
 
                     double Cos = Math.Cos(theta);
 
                     double Sin = Math.Sin(theta);
 
-                    double lumen2 = lumen;
+                    pl[j].X = PerspectiveX(x1, Sin * lumen);
 
-                    pl[j].X = PerspectiveX(x1, Sin * lumen2);
-
-                    pl[j].Y = PerspectiveY(Cos * lumen2, Sin * lumen2);
+                    pl[j].Y = PerspectiveY(Cos * lumen, Sin * lumen);
                 }
 
                 // Only the three landmark rings get a marker and time traces; the traces are built
@@ -309,7 +307,7 @@ namespace DrawCElegansPharynx
             {
                 for (int t = 0; t < PARTICLE_POINTS + 1; ++t)
                 {
-                    double theta = 2 * ((t) % PARTICLE_POINTS) / (double)PARTICLE_POINTS * Math.PI + Math.PI;
+                    double theta = 2 * (t % PARTICLE_POINTS) / (double)PARTICLE_POINTS * Math.PI + Math.PI;
 
                     double Cos = Math.Cos(theta);
 
